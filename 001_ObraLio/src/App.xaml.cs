@@ -28,7 +28,7 @@ namespace ObraLio
         public App()
         {
             InitializeComponent();
-            MainPage = new MainPage();
+            MainPage = new NavigationPage(new MainPage());
         }
 
         protected override void OnStart()
@@ -38,10 +38,10 @@ namespace ObraLio
         protected override void OnSleep()
         {
             // An empty Praca means no work session, so nothing is saved.
-            if (!Settings.Praca.Equals(""))
+            if (!Helpers.Settings.Praca.Equals(""))
             {   // jeśli rozpoczęty czas pracy
                 // Stored as local time, 24-hour clock with seconds.
-                Settings.LastStatusTime = DateTime.Now.ToString(czasFormat); // zapisz czas belki
+                Helpers.Settings.LastStatusTime = DateTime.Now.ToString(czasFormat); // zapisz czas belki
             }
         }
 

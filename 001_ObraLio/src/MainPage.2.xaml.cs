@@ -120,7 +120,7 @@ namespace ObraLio
                     }
                     else
                     {
-                        HeadLabel.Text = "Dzień dobry, " + Settings.ImieKierowcy;
+                        HeadLabel.Text = "Dzień dobry, " + Helpers.Settings.ImieKierowcy;
                     }
                     //GPS
                     LocIcoOn.IsVisible = pDostepLoc;
@@ -134,21 +134,22 @@ namespace ObraLio
                     PracaIcoOff.IsVisible = !pracaRozpoczeta;
                     PracaIcoOn.IsVisible = pracaRozpoczeta;
                     PracaInfo.Text = pracaRozpoczeta ? "ZAKOŃCZ PRACĘ" : "START PRACA";
+                    DelegacjaInfo.Text = delegacja ? "ZAKOŃCZ DELEGACJĘ" : "START DELEGACJA";
                     //Status   
-                    StatusImg1.IsVisible = Settings.StatusId == 0 || Settings.StatusId == -1;
-                    StatusImg2.IsVisible = Settings.StatusId == 2;
-                    StatusImg3.IsVisible = Settings.StatusId == 1;
+                    StatusImg1.IsVisible = Helpers.Settings.StatusId == 0 || Helpers.Settings.StatusId == -1;
+                    StatusImg2.IsVisible = Helpers.Settings.StatusId == 2;
+                    StatusImg3.IsVisible = Helpers.Settings.StatusId == 1;
 
                     if (pracaRozpoczeta)
                     {
-                        DateTime dt = ParsujCzas(Settings.StatusTime);
+                        DateTime dt = ParsujCzas(Helpers.Settings.StatusTime);
                         // Start time minus now is negative while work is running; the "dd" and
                         // "hh\:mm" formats print magnitude only, e.g. a start 1 day 2 h 5 min ago
                         // shows "01 dni 02:05".
                         TimeSpan ts = dt.Subtract(DateTime.Now);
                         czasInfo.Text = ts.ToString("dd") + " dni " + ts.ToString(@"hh\:mm");
                     }
-                    switch (Settings.StatusId)
+                    switch (Helpers.Settings.StatusId)
                     {
                         case 1:
                             statusTypeInfo.Text = "JAZDA";
@@ -212,12 +213,12 @@ namespace ObraLio
         public bool CzyJestWPracy()
         {
             // An empty Praca setting means no work started; the start time is kept there as text.
-            return !Settings.Praca.Equals("");
+            return !Helpers.Settings.Praca.Equals("");
         }
 
         private bool CzyJestWDelegacji()
         {
-            return Settings.Delegacja != "";
+            return Helpers.Settings.Delegacja != "";
         }
 
         private void PracaStartStop()
@@ -232,11 +233,11 @@ namespace ObraLio
                 }
                 StatusData.KoniecPracy();
                 ZmienStatus(-1);
-                Settings.Praca = "";
+                Helpers.Settings.Praca = "";
             }
             else
             {
-                Settings.Praca = DateTime.Now.ToString(czasFormat);
+                Helpers.Settings.Praca = DateTime.Now.ToString(czasFormat);
                 ZmienStatus(0);
             }
             UstawIkony();
@@ -246,7 +247,7 @@ namespace ObraLio
         {
             if (CzyJestWDelegacji())
             {
-                Settings.Delegacja = "";
+                Helpers.Settings.Delegacja = "";
                 StatusData.DelegacjaKoniec();
             }
             else
@@ -258,7 +259,7 @@ namespace ObraLio
                     PracaStartStop();
                 }
                 DateTime time = DateTime.Now;
-                Settings.Delegacja = time.ToString(czasFormat);
+                Helpers.Settings.Delegacja = time.ToString(czasFormat);
                 // The server receives the start time in a fixed yyyyMMddHHmmss form, independent
                 // of czasFormat used for the stored setting.
                 StatusData.DelegacjaStart(time.ToString("yyyyMMddHHmmss"));
@@ -281,11 +282,13 @@ namespace ObraLio
                 // granted it keeps its previous value.
                 pDostepLoc = (results[Permission.Location] == PermissionStatus.Granted);
                 status = results[Permission.Location];
+                UstawIkony();
             }
         }
 
         private void Ustawienia_Clicked(object sender, EventArgs e)
         {
+            Navigation.PushAsync(new Settings());
         }
 
         private void Logowanie_Clicked(object sender, EventArgs e)

@@ -10,10 +10,14 @@ namespace ObraLio
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainPage : ContentPage
     {
-        public MainPage()
-        {
-            InitializeComponent();
-        }
+        private Button MainQuestAnswer1, MainQuestAnswer2, MainQuestAnswer3, MainQuestAnswer4, MainQuestZatwierdz;
+        private DatePicker PrzejechaneKrajeDodajData;
+        private Entry logFirmy, LogKierowcy, nipFirmy, idKierowcy;
+        private Image PrzejechaneKrajeBack, PrzejechaneKraje, PracaIcoOff, PracaIcoOn, StatusPrzerwa, StatusPraca, StatusJazda, StatusImg1, StatusImg2, StatusImg3, NetIcoOn, NetIcoOff, LocIcoOff, LocIcoOn, MainQuestflaga;
+        private Label DelegacjaInfo, UInfo, HeadLabel, PracaInfo, StatText, statusTypeInfo, czasTrwania, czasInfo, LocInfo, NetInfo, MainQuestInfo, MainQuestText, PracownikImie, PracownikID, FirmaNip, KrajX, Lon, Lat, Speed, Speed1, PaczkaDanych, Alt, PerGSM, PerLoc, VdostepDoNeta;
+        private ListView PrzejechaneKrajeDodajKraje, dbxxx;
+        private StackLayout logowanie, PrzejechaneKrajeDodaj, PrzejechaneKrajeView, MainView, StatusChangeManual, StatusInfo, MainQuest, vUstawienia, vLokalizacja;
+        private TimePicker PrzejechaneKrajeDodajczas;
 
         /// <summary>
         /// Builds every view in code; only the login section starts visible, others are shown by
@@ -28,6 +32,9 @@ namespace ObraLio
             double mediumButton = Device.GetNamedSize(NamedSize.Medium, typeof(Button));
 
             BackgroundImage = "srwbg.png";
+            var ustawienia = new ToolbarItem { Text = "Ustawienia" };
+            ustawienia.Clicked += Ustawienia_Clicked;
+            ToolbarItems.Add(ustawienia);
             var root = new StackLayout();
 
             // login
@@ -115,7 +122,7 @@ namespace ObraLio
 
             var countryChoice = new StackLayout { WidthRequest = 100, Orientation = StackOrientation.Vertical };
             countryChoice.Children.Add(new Label { Text = "Kraj" });
-            PrzejechaneKrajeDodajKraje = new ListView();
+            PrzejechaneKrajeDodajKraje = new ListView { ItemTemplate = CreateCountryMarkTemplate() };
             countryChoice.Children.Add(PrzejechaneKrajeDodajKraje);
             PrzejechaneKrajeDodaj.Children.Add(countryChoice);
 
@@ -171,7 +178,7 @@ namespace ObraLio
             PrzejechaneKrajeView.Children.Add(listHeader);
 
             var countryListRow = new StackLayout { WidthRequest = 100, Orientation = StackOrientation.Vertical };
-            dbxxx = new ListView();
+            dbxxx = new ListView { ItemTemplate = CreateCountryCrossingTemplate() };
             countryListRow.Children.Add(dbxxx);
             PrzejechaneKrajeView.Children.Add(countryListRow);
 
@@ -244,6 +251,8 @@ namespace ObraLio
                 HorizontalTextAlignment = TextAlignment.Center
             };
             workGrid.Children.Add(PracaInfo, 0, 1);
+            DelegacjaInfo = new Label { Text = "START DELEGACJA", HorizontalOptions = LayoutOptions.Center };
+            workGrid.Children.Add(DelegacjaInfo, 0, 2);
             workRow.Children.Add(workGrid);
             MainView.Children.Add(workRow);
 

@@ -114,10 +114,10 @@ namespace ObraLio
                     DateTime stat = DateTime.ParseExact(Helpers.Settings.StatusTime, czasFormat, CultureInfo.InvariantCulture);
                     // If LastStatusTime is empty, the reference time is 2000-01-01, so the
                     // five-hour limit is always exceeded and the open work period is closed.
-                    // Otherwise the stored StatusTime is parsed with czasFormat.
-                    DateTime ostatniCzas = Helpers.Settings.LastStatusTime.Equals("") ? DateTime.Parse("2000-01-01"):DateTime.ParseExact(Helpers.Settings.StatusTime, czasFormat, CultureInfo.InvariantCulture);
+                    // Otherwise the stored LastStatusTime is parsed with czasFormat.
+                    DateTime ostatniCzas = Helpers.Settings.LastStatusTime.Equals("") ? DateTime.Parse("2000-01-01"):DateTime.ParseExact(Helpers.Settings.LastStatusTime, czasFormat, CultureInfo.InvariantCulture);
                     // A work period left open for more than five hours is closed at the last
-                    // recorded time rather than now. For example, a status at 08:00 with the app
+                    // recorded time rather than now. For example, a last record at 08:00 with the app
                     // reopened at 14:00 ends the work at 08:00.
                     if ((DateTime.Now-ostatniCzas)>TimeSpan.FromHours(5))
                     {
@@ -137,6 +137,7 @@ namespace ObraLio
                     DelegacjaStartStop();
                    
                 };               
+                DelegacjaInfo.GestureRecognizers.Add(GestureHandlerEvteroDeleg);
 
                 MessagingCenter.Subscribe<EVTEROPosition>(this, "EVTEROPosition", (pozycjaGPS) =>
                 {
@@ -338,6 +339,7 @@ namespace ObraLio
                 if (actualver > dependency.GetVersion())
                 {
                     newversion = true;
+                    UstawIkony();
                 }
             }
 
@@ -438,7 +440,7 @@ namespace ObraLio
                 // czasFormat.
                 var czasDoStatusu = statusTime == null? DateTime.Now : statusTime.GetValueOrDefault();
                 czasDoStatusu = statusTime == null? DateTime.Now : statusTime.GetValueOrDefault();
-                StatusData.dodajStatus(NowyStatus, Strkraj, null);
+                StatusData.dodajStatus(NowyStatus, Strkraj, czasDoStatusu);
                 Helpers.Settings.StatusId = NowyStatus;
                 Helpers.Settings.StatusTime = czasDoStatusu.ToString(czasFormat);
             }

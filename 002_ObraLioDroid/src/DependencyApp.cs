@@ -10,6 +10,7 @@ using Android;
 using Android.Support.V4.Content;
 using Android.Content.PM;
 
+[assembly: Dependency(typeof(ObraLio.Droid.DependencyApp))]
 namespace ObraLio.Droid
 {
 	/// <summary>
