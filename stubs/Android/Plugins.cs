@@ -127,15 +127,16 @@ namespace Plugin.Geolocator
 	{
 		public static CrossGeolocator Current { get; } = new CrossGeolocator();
 
-		// The fix the phone reports (`gps LAT LON SPEED`); none when location is off or not permitted
-		public Task<Position> GetPositionAsync(TimeSpan? timeout = null)
+		// The fix the phone reports (`gps LAT LON SPEED`), which takes the receiver half a second; none when location is off or not permitted
+		public async Task<Position> GetPositionAsync(TimeSpan? timeout = null)
 		{
 			if (!Phone.IsGranted(Android.Manifest.Permission.AccessFineLocation))
 				throw new GeolocationException(GeolocationError.Unauthorized);
+			await Task.Delay(500);
 			var fix = Phone.Gps;
 			if (fix == null)
 				throw new GeolocationException(GeolocationError.PositionUnavailable);
-			return Task.FromResult(new Position(fix.Latitude, fix.Longitude) { Speed = fix.Speed, Altitude = fix.Altitude, Timestamp = DateTimeOffset.Now });
+			return new Position(fix.Latitude, fix.Longitude) { Speed = fix.Speed, Altitude = fix.Altitude, Timestamp = DateTimeOffset.Now };
 		}
 	}
 }

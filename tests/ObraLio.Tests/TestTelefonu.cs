@@ -89,8 +89,8 @@ namespace ObraLio.Tests
 				Thread.Sleep(100);
 				ekran = Phone.Screen();
 			}
-			Assert.Contains(pokazuje, ekran);
 			Assert.False(Phone.Crashed);
+			Assert.True(ekran.Contains(pokazuje), "the screen shows no \"" + pokazuje + "\":\n" + ekran);
 			return ekran;
 		}
 

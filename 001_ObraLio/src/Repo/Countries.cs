@@ -112,7 +112,7 @@ namespace ObraLio.Repo
 			}
 		}
 
-		void DodajKraj(String Kraj, string PoprzedniKraj = "")
+		async void DodajKraj(String Kraj, string PoprzedniKraj = "")
 		{
 			
 			//Jezeli przekroczylo granic
@@ -125,7 +125,8 @@ namespace ObraLio.Repo
 
 
 
-			App.Database.SaveItemAsync(infor);
+			await App.Database.SaveItemAsync(infor);
+			PytanieDoKraju(infor);
 		}
 
 		async void PytanieDoKraju(ModelPrzejKraje Kraj)
