@@ -53,6 +53,7 @@ namespace ObraLio
         private Plugin.Geolocator.Abstractions.Position pPosition;
 
         private Driver user;
+        private ActualPos ap = new ActualPos();
         private bool dostepDoNeta = false;
         private DateTime DTStatus;
         private int StatusID = 0;
@@ -180,7 +181,6 @@ namespace ObraLio
                                         CreatedAt = DateTime.Now
                                     };
 
-                                    ActualPos ap = new ActualPos();
                                     dostepDoNeta = ap.SendPosition(WpisDoBazy);
                                 }
                                 // Runs only once per page instance, on the third position message,

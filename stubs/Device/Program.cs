@@ -7,5 +7,8 @@ Phone.Start(typeof(ObraLio.Droid.MainActivity).Assembly, dataFolder);
 Phone.Settle();
 Console.WriteLine("phone started (app data in " + dataFolder + "); commands: screen, tap, type, back, home, open, gps, country, wait, quit");
 for (string line; (line = Console.ReadLine()) != null && line.Trim() != "quit";)
-	Console.Write(Phone.Command(line));
+{
+	var output = Phone.Command(line);
+	Console.Write(output.Length == 0 || output.EndsWith("\n") ? output : output + "\n");
+}
 Phone.Quit();
