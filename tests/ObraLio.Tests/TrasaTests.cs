@@ -70,7 +70,7 @@ namespace ObraLio.Tests
 		{
 			Phone.Gps = new Position(52.2, 21.0) { Speed = 12 };
 			StartWPracy();
-			Assert.Equal(-1, Przejazd("pl").status);
+			Assert.Equal(-1, Czekaj(() => Przejazd("pl"), p => p.status != 0).status);
 			Assert.DoesNotContain("UWAGA", Ekran("ZAKOŃCZ PRACĘ"));
 
 			Phone.Country = "de";
