@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading;
 using ObraLio.Helpers;
 using ObraLio.Repo;
 using Xunit;
@@ -30,11 +31,13 @@ namespace ObraLio.Tests
 			Phone.Type("NIP firmy", "5260250274");
 			Phone.Type("ID kierowcy", "999");
 			Tap("logowanie");
+			Thread.Sleep(1000);
 			Ekran("(logowanie)");
 			Assert.Equal(0, Helpers.Settings.IdKierowcy);
 
 			Phone.Type("ID kierowcy", "");
 			Tap("logowanie");
+			Thread.Sleep(1000);
 			Ekran("(logowanie)");
 
 			Phone.Type("ID kierowcy", "102");
