@@ -218,10 +218,7 @@ public static partial class Phone
 		Run(() =>
 		{
 			if (!application.MainPage.SendBackButtonPressed())
-			{
-				paused = true;
-				activity.PerformPause();
-			}
+				Home();
 		});
 	}
 
@@ -229,8 +226,8 @@ public static partial class Phone
 	public static string Command(string line)
 	{
 		var words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-		if (words.Length == 0)
-			return "";
+		if (words.Length == 0 || Crashed)
+			return Crashed ? "app crashed\n" : "";
 		try
 		{
 			switch (words[0])
@@ -249,7 +246,7 @@ public static partial class Phone
 				default: return "unknown command: " + words[0];
 			}
 		}
-		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+		catch (Exception e) when (e is IndexOutOfRangeException || e is ArgumentOutOfRangeException || e is FormatException)
 		{
 			return "usage: " + words[0] + " (see README)";
 		}

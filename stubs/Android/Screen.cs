@@ -21,7 +21,7 @@ public static partial class Phone
 	/// <summary>Prints the screen.</summary>
 	public static string Screen()
 	{
-		var text = "";
+		var text = "app crashed\n";
 		Run(() => text = Render());
 		return text;
 	}
@@ -29,8 +29,6 @@ public static partial class Phone
 	static string Render()
 	{
 		targets = new List<Target>();
-		if (Crashed)
-			return "app crashed\n";
 		if (activity == null || application == null)
 			return "(the app is not running)\n";
 		if (paused)
