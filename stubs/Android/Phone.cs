@@ -17,9 +17,15 @@ using Xamarin.Forms;
 
 public static partial class Phone
 {
+	// One a run of the app: what the app awaited before it was ended does not come back
 	class MainThreadContext : SynchronizationContext
 	{
-		public override void Post(SendOrPostCallback d, object state) => Phone.Post(() => d(state));
+		public override void Post(SendOrPostCallback d, object state)
+		{
+			if (this == context)
+				Phone.Post(() => d(state));
+		}
+
 		public override void Send(SendOrPostCallback d, object state) => Run(() => d(state));
 	}
 
@@ -41,6 +47,7 @@ public static partial class Phone
 	static readonly List<Timer> timers = new List<Timer>();
 	static readonly List<Dialog> dialogs = new List<Dialog>();
 	static Thread main;
+	static MainThreadContext context;
 	static int busy;
 	static Activity activity;
 	static Xamarin.Forms.Application application;
@@ -72,6 +79,7 @@ public static partial class Phone
 		}
 		Crashed = false;
 		paused = false;
+		context = new MainThreadContext();
 		var launcher = head.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
 		Run(() =>
 		{
@@ -90,6 +98,7 @@ public static partial class Phone
 		typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static)?.Invoke(null, null);
 		activity = null;
 		application = null;
+		context = null;
 	}
 
 	static void Stop()
@@ -105,11 +114,11 @@ public static partial class Phone
 
 	static void Loop()
 	{
-		SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
 		foreach (var action in queue.GetConsumingEnumerable())
 		{
 			try
 			{
+				SynchronizationContext.SetSynchronizationContext(context);
 				action();
 			}
 			catch (Exception e)

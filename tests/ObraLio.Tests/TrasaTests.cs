@@ -58,7 +58,7 @@ namespace ObraLio.Tests
 			Phone.Gps = new Position(52.2, 21.0) { Speed = 12 };
 			Tap("pracaOn.png");
 			Ekran("START PRACA");
-			Thread.Sleep(500);
+			Thread.Sleep(1500);
 			lock (Serwer)
 				Serwer.Positions.Clear();
 			Thread.Sleep(2500);
