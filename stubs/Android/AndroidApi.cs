@@ -185,11 +185,11 @@ namespace Android.OS
 	{
 		public WakeLock NewWakeLock(WakeLockFlags levelAndFlags, string tag) => new WakeLock();
 
+		// The stand-in's processor never sleeps, so the lock has nothing to hold
 		public class WakeLock
 		{
-			public bool IsHeld { get; private set; }
-			public void Acquire() { IsHeld = true; }
-			public void Release() { IsHeld = false; }
+			public void Acquire() { }
+			public void Release() { }
 		}
 	}
 
@@ -213,10 +213,10 @@ namespace Android.Views
 {
 	[Flags] public enum WindowManagerFlags { KeepScreenOn = 0x80 }
 
+	// The text screen never turns off
 	public class Window
 	{
-		public WindowManagerFlags Flags { get; private set; }
-		public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) { Flags = (Flags & ~mask) | (flags & mask); }
+		public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) { }
 	}
 }
 

@@ -78,8 +78,6 @@ namespace Xamarin.Forms.Platform.Android
 		public static int TabLayoutResource { get; set; }
 		public static int ToolbarResource { get; set; }
 
-		internal Application Application => application;
-
 		protected void LoadApplication(Application application)
 		{
 			this.application = application;

@@ -103,9 +103,7 @@ namespace Plugin.Geolocator.Abstractions
 {
 	public class Position
 	{
-		public Position() { }
 		public Position(double latitude, double longitude) { Latitude = latitude; Longitude = longitude; }
-		public DateTimeOffset Timestamp { get; set; }
 		public double Latitude { get; set; }
 		public double Longitude { get; set; }
 		public double Altitude { get; set; }
@@ -116,8 +114,7 @@ namespace Plugin.Geolocator.Abstractions
 
 	public class GeolocationException : Exception
 	{
-		public GeolocationException(GeolocationError error) : base("Geolocation error: " + error) { Error = error; }
-		public GeolocationError Error { get; }
+		public GeolocationException(GeolocationError error) : base("Geolocation error: " + error) { }
 	}
 }
 
@@ -136,7 +133,7 @@ namespace Plugin.Geolocator
 			var fix = Phone.Gps;
 			if (fix == null)
 				throw new GeolocationException(GeolocationError.PositionUnavailable);
-			return new Position(fix.Latitude, fix.Longitude) { Speed = fix.Speed, Altitude = fix.Altitude, Timestamp = DateTimeOffset.Now };
+			return new Position(fix.Latitude, fix.Longitude) { Speed = fix.Speed, Altitude = fix.Altitude };
 		}
 	}
 }
