@@ -53,6 +53,9 @@ namespace ObraLio
         public async void DodajPrzejechanyKrajZatwierdz(object sender, EventArgs e)
         {
             var selecteditem = (ModelKraje)PrzejechaneKrajeDodajKraje.SelectedItem;
+            // Nothing is added until a country is chosen in the list.
+            if (selecteditem == null)
+                return;
             await App.Database.SaveItemAsync(new ModelPrzejKraje()
             {
                 Kraj = selecteditem.countrymark,
@@ -190,11 +193,11 @@ namespace ObraLio
                     {
                         StatusData.sendPack();
                         // The permission prompt is shown once, on the third tick, about three
-                        // minutes after the timer starts.
+                        // minutes after the timer starts, from the UI thread as its alert needs.
                         if (firstrun && cykl == 2)
                         {
                             firstrun = false;
-                            Perm_Clicked(null, null);
+                            Device.BeginInvokeOnMainThread(() => Perm_Clicked(null, null));
                         }
                         cykl++;
                     }

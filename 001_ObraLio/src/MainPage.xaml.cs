@@ -184,11 +184,12 @@ namespace ObraLio
                                     dostepDoNeta = ap.SendPosition(WpisDoBazy);
                                 }
                                 // Runs only once per page instance, on the third position message,
-                                // because cykl is 2 only after two earlier messages.
+                                // because cykl is 2 only after two earlier messages; the permission
+                                // prompt and its alert run on the UI thread.
                                 if(firstrun && cykl == 2)
                                 {
                                     firstrun = false;
-                                    Perm_Clicked(null, null);
+                                    Device.BeginInvokeOnMainThread(() => Perm_Clicked(null, null));
                                 }
                                 cykl++;
                                     UstawIkony();
@@ -322,15 +323,17 @@ namespace ObraLio
 
             var connectionstr = Helpers.Settings.Host + "/appver.htm";
 
-            var HttpDataConnect = await HttpClientData.GetStringAsync(connectionstr);
-
             int actualver = 0;
 
             try
             {
-                // A non-numeric body leaves actualver at 0, so newversion stays false. The parse
-                // exception still propagates after the finally block.
+                var HttpDataConnect = await HttpClientData.GetStringAsync(connectionstr);
+                // No network or a non-numeric body leaves actualver at 0, so newversion stays
+                // false.
                 actualver = int.Parse(HttpDataConnect);
+            }
+            catch (Exception ex)
+            {
             }
             finally
             {
@@ -357,7 +360,7 @@ namespace ObraLio
                 // and company field.
                 if((LogKierowcy.Text != null) &&
                     !LogKierowcy.Text.Equals("") &&
-                    (!(logFirmy.Text.Equals(""))))
+                    !string.IsNullOrEmpty(logFirmy.Text))
                 {
 
                         connectionstr = Helpers.Settings.Host + "/api/driver/login/" +
@@ -457,9 +460,9 @@ namespace ObraLio
             // Tables are reset only when work is off (status -1).
             if (Helpers.Settings.StatusId == -1)
             {
-                // The comparison uses only the day of the year. For example, a status from 5 March
-                // of one year, seen on 5 March of the next year, does not trigger a reset.
-                if (StatusCzas.DayOfYear != DateTime.Now.DayOfYear)
+                // The whole date is compared, so a status from 5 March of one year, seen on 5 March
+                // of the next year, also triggers a reset.
+                if (StatusCzas.Date != DateTime.Now.Date)
                 {
                     // Each table is dropped and recreated in turn, blocking until done, so the
                     // tables exist again before the constructor continues.

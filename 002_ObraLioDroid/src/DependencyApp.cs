@@ -98,7 +98,7 @@ namespace ObraLio.Droid
 				}
 				else
 				{
-                    pAccKraj = false;
+                    pAccKraj = true;
 				}
 			}
 

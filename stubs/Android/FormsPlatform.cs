@@ -20,8 +20,14 @@ namespace Xamarin.Forms
 		{
 			Device.PlatformServices = new PhonePlatformServices();
 			DependencyService.Register<ISystemResourcesProvider, PhoneSystemResources>();
+			// As on Android, an alert is built on the main thread only: elsewhere it ends the app
 			MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Forms), Page.AlertSignalName, (page, args) =>
-				Phone.ShowDialog(args.Title, args.Message, args.Accept == null ? new[] { args.Cancel } : new[] { args.Accept, args.Cancel }, answer => args.SetResult(answer == args.Accept)));
+			{
+				if (!Phone.OnMainThread)
+					Phone.Crash(new InvalidOperationException("Can't create handler inside thread that has not called Looper.prepare()"));
+				else
+					Phone.ShowDialog(args.Title, args.Message, args.Accept == null ? new[] { args.Cancel } : new[] { args.Accept, args.Cancel }, answer => args.SetResult(answer == args.Accept));
+			});
 		}
 	}
 

@@ -132,7 +132,7 @@ public static partial class Phone
 		}
 	}
 
-	static void Crash(Exception e)
+	internal static void Crash(Exception e)
 	{
 		Console.WriteLine("app crashed: " + e);
 		Crashed = true;

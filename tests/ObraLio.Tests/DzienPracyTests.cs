@@ -112,8 +112,14 @@ namespace ObraLio.Tests
 			Helpers.Settings.Praca = DateTime.Now.AddHours(-8).ToString("yyyy-MM-dd HH:mm:ss");
 			Helpers.Settings.StatusId = 1;
 			Helpers.Settings.StatusTime = DateTime.Now.AddHours(-7).ToString("yyyy-MM-dd HH:mm:ss");
-			Helpers.Settings.LastStatusTime = ostatni.ToString("yyyy-MM-dd HH:mm:ss");
+			// a position an hour ago: the work stays open
+			Helpers.Settings.LastStatusTime = DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss");
 			ZLokalizacja();
+			Start();
+			Ekran("ZAKOŃCZ PRACĘ");
+
+			Phone.Quit();
+			Helpers.Settings.LastStatusTime = ostatni.ToString("yyyy-MM-dd HH:mm:ss");
 			Start();
 			Assert.Contains("WOLNE", Ekran("START PRACA"));
 			Assert.Equal("work end 3/7/" + ostatni.ToString("yyyyMMddHHmmss"), Czekaj(Zdarzenia, z => z.Length == 1).Single());

@@ -51,6 +51,8 @@ namespace ObraLio.Tests
 			Czekaj(() => App.Database.KrajePytania().Result.Count, n => n == 3);
 			Tap("+");
 			var ekran = Ekran("Dodaj do listy");
+			Tap("Dodaj do listy");
+			Ekran("Dodaj Kraj");
 			Tap("de");
 			Assert.Equal("", Phone.Type(Numer(ekran, "data:"), "2026-11-30"));
 			Assert.Equal("", Phone.Type(Numer(ekran, "czas:"), "06:45"));
@@ -60,6 +62,7 @@ namespace ObraLio.Tests
 			Assert.Equal((new DateTime(2026, 11, 30, 6, 45, 0), "de", 0), (dodany.CzasPrzejazdu, dodany.Kraj, dodany.status));
 
 			Tap("icoChlopekNag.png");
+			Ekran("Przejechane kraje");
 			Tap("+");
 			Ekran("Dodaj do listy");
 			Tap("pl");

@@ -51,10 +51,18 @@ namespace ObraLio.Tests
 		[Fact]
 		public void NowszaWersjaNaSerwerzeWNaglowku()
 		{
-			lock (Serwer)
-				Serwer.Version = 2;
 			ZLokalizacja();
 			Zalogowany();
+			// no network at start: the app goes on without the version
+			Helpers.Settings.Host = Serwer.Url + "/brak";
+			Start();
+			Thread.Sleep(1000);
+			Ekran("Dzień dobry, Jan Kowalski");
+
+			Phone.Quit();
+			Helpers.Settings.Host = Serwer.Url;
+			lock (Serwer)
+				Serwer.Version = 2;
 			Start();
 			Ekran("Aplikacja wymaga aktualizacji");
 		}

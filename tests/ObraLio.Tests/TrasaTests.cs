@@ -41,7 +41,9 @@ namespace ObraLio.Tests
 			Assert.Equal(1, (int)pozycja["Status"]);
 			Assert.Equal(7, (int)pozycja["UserId"]);
 			Assert.Equal("pl", (string)pozycja["Country"]);
-			Assert.Contains("JAZDA", Ekran("SYGNAŁ LOKALIZACJA OK"));
+			var ekran = Ekran("JAZDA");
+			Assert.Contains("SYGNAŁ LOKALIZACJA OK", ekran);
+			Assert.Contains("DOSTĘP DO  INTERNET SIECI OK", ekran);
 			Czekaj(() => App.Database.database.Table<ModelLoc>().CountAsync().Result, n => n > 0);
 
 			// slow, but not five minutes since the last fast reading: still JAZDA
@@ -74,6 +76,9 @@ namespace ObraLio.Tests
 			Assert.DoesNotContain("UWAGA", Ekran("ZAKOŃCZ PRACĘ"));
 
 			Phone.Country = "de";
+			var telefon = new DependencyApp();
+			Assert.Equal("de", telefon.ReadCountry());
+			Assert.True(telefon.AccKraj);
 			var ekran = Ekran("Określ cel przejazdu");
 			Assert.Contains("Witaj w Niemczech", ekran);
 			Assert.Contains("<rde.png>", ekran);
@@ -92,7 +97,10 @@ namespace ObraLio.Tests
 			Assert.Equal(1, Czekaj(() => Przejazd("cz"), p => p.status == 1).Odpowiedz);
 
 			Phone.Country = "fr";
-			Assert.Equal(0, Czekaj(() => Przejazd("fr"), p => p.status == 1).Odpowiedz);
+			Przejazd("fr");
+			Thread.Sleep(1500);
+			var fr = Przejazd("fr");
+			Assert.Equal((-1, 0), (fr.status, fr.Odpowiedz));
 			Assert.DoesNotContain("UWAGA", Ekran("ZAKOŃCZ PRACĘ"));
 		}
 
@@ -100,7 +108,15 @@ namespace ObraLio.Tests
 		public void ZgodaNaLokalizacje()
 		{
 			Zalogowany();
+			Phone.Gps = new Position(52.2, 21.0);
+			AlarmRevercer.ReTime = 1000;
 			Start();
+			Tap("Deny");
+			Ekran("BRAK SYGNAŁU LOKALIZACJI");
+			// at work a position message comes each second; the third asks again
+			Tap("pracaOff.png");
+			Ekran("Zezwolenie na odczyt lokalizacji");
+			Tap("OK");
 			Tap("Deny");
 			Ekran("BRAK SYGNAŁU LOKALIZACJI");
 			Tap("locationOff.png");

@@ -1,6 +1,7 @@
 using System;
 using System.Net.Http;
 using System.Text;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using ObraLio.Helpers;
 
@@ -24,20 +25,18 @@ namespace ObraLio.Repo
 			if (position == null)
 				return false;
 
-			Send(position);
+			// Waits for this send, so the result is the one of this position (the caller runs on a
+			// background thread).
+			Send(position).Wait();
 
-			// Send is async void and is not awaited, so this returns the result of an earlier send
-			// (false before the first one finishes).
 			return sendResoult;
 		}
 
-		async void Send(ModelLoc position)
+		async Task Send(ModelLoc position)
 		{
 			try
 			{
-				// Escaped quotes in the serialized JSON are turned back into plain quotes before
-				// posting.
-				var jsondata = new StringContent(JsonConvert.SerializeObject(position).Replace(@"\""", @""""), Encoding.UTF8, "application/json");
+				var jsondata = new StringContent(JsonConvert.SerializeObject(position), Encoding.UTF8, "application/json");
 
 				var response = await HttpClientData.PostAsync(Helpers.Settings.Host + "/api/lastlocation/addactuallocation", jsondata);
 				if (response.IsSuccessStatusCode)

@@ -4,6 +4,7 @@ using System.Linq;
 using Newtonsoft.Json;
 using ObraLio.Helpers;
 using System.Net.Http;
+using System.Threading.Tasks;
 
 namespace ObraLio.Repo
 {
@@ -61,7 +62,7 @@ namespace ObraLio.Repo
 			}
 		}
 
-		public async void GetHttpData(string country)
+		public async Task GetHttpData(string country)
 		{
 			try
 			{
@@ -71,6 +72,9 @@ namespace ObraLio.Repo
 				{
 					
 					ModelKraje result = JsonConvert.DeserializeObject<ModelKraje>(buffor);
+					// The country is not stored locally yet, so the server's id is not a local key:
+					// id 0 adds it as a new row.
+					result.id = 0;
 					await db.SaveItemAsync(result);
 
 				}
@@ -120,7 +124,9 @@ namespace ObraLio.Repo
 			{
 				KrajPoprzeni = (PoprzedniKraj != "") ? PoprzedniKraj : Kraj,
 				Kraj = Kraj,
-				CzasPrzejazdu = DateTime.Now
+				CzasPrzejazdu = DateTime.Now,
+				// No question waits (0) until PytanieDoKraju has found the country's question
+				status = -1
 			};
 
 
@@ -136,9 +142,8 @@ namespace ObraLio.Repo
 
 			if (Znalazl == null)
 			{
-				// This fetch is not awaited, so the lookup right after it usually runs before the
-				// row is saved.
-				GetHttpData(Kraj.Kraj);
+				// The fetch is awaited, so the lookup right after it finds the saved row.
+				await GetHttpData(Kraj.Kraj);
 				Znalazl = await db.database.Table<ModelKraje>().Where(e => e.countrymark.Equals(Kraj.Kraj)).FirstOrDefaultAsync();
 			}
 
