@@ -29,13 +29,13 @@ namespace ObraLio
 
             // Blocks on the query result to refresh the list after the delete.
             var dane = App.Database.PrzejechaneKraje().Result;
-            dbxxx.ItemsSource = dane;
+            PrzejechaneKrajeLista.ItemsSource = dane;
         }
 
         public void Answer(object sender, EventArgs e)
         {
             var button = (Button)sender;
-            var index = button.BackgroundColor;
+            var poprzedniKolor = button.BackgroundColor;
             MainQuestAnswer1.BackgroundColor = Color.FromRgb(110, 110, 110);
             MainQuestAnswer2.BackgroundColor = Color.FromRgb(110, 110, 110);
             MainQuestAnswer3.BackgroundColor = Color.FromRgb(110, 110, 110);
@@ -46,7 +46,7 @@ namespace ObraLio
             // Tapping a button that is already highlighted confirms the answer: the colour is read
             // before the reset, so a second tap on the same button sees the highlight colour and
             // submits.
-            if (index == Color.FromRgb(197, 26, 68))
+            if (poprzedniKolor == Color.FromRgb(197, 26, 68))
             { ZatwierdzPytanie(sender, e); }
         }
 

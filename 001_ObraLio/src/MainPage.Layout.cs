@@ -15,7 +15,7 @@ namespace ObraLio
         private Entry logFirmy, LogKierowcy, nipFirmy, idKierowcy;
         private Image PrzejechaneKrajeBack, PrzejechaneKraje, PracaIcoOff, PracaIcoOn, StatusPrzerwa, StatusPraca, StatusJazda, StatusImg1, StatusImg2, StatusImg3, NetIcoOn, NetIcoOff, LocIcoOff, LocIcoOn, MainQuestflaga;
         private Label DelegacjaInfo, UInfo, HeadLabel, PracaInfo, StatText, statusTypeInfo, czasTrwania, czasInfo, LocInfo, NetInfo, MainQuestInfo, MainQuestText, PracownikImie, PracownikID, FirmaNip, KrajX, Lon, Lat, Speed, Speed1, PaczkaDanych, Alt, PerGSM, PerLoc, VdostepDoNeta;
-        private ListView PrzejechaneKrajeDodajKraje, dbxxx;
+        private ListView PrzejechaneKrajeDodajKraje, PrzejechaneKrajeLista;
         private StackLayout logowanie, PrzejechaneKrajeDodaj, PrzejechaneKrajeView, MainView, StatusChangeManual, StatusInfo, MainQuest, vUstawienia, vLokalizacja;
         private TimePicker PrzejechaneKrajeDodajczas;
 
@@ -178,8 +178,8 @@ namespace ObraLio
             PrzejechaneKrajeView.Children.Add(listHeader);
 
             var countryListRow = new StackLayout { WidthRequest = 100, Orientation = StackOrientation.Vertical };
-            dbxxx = new ListView { ItemTemplate = CreateCountryCrossingTemplate() };
-            countryListRow.Children.Add(dbxxx);
+            PrzejechaneKrajeLista = new ListView { ItemTemplate = CreateCountryCrossingTemplate() };
+            countryListRow.Children.Add(PrzejechaneKrajeLista);
             PrzejechaneKrajeView.Children.Add(countryListRow);
 
             var backRow = new StackLayout { VerticalOptions = LayoutOptions.End };

@@ -85,13 +85,13 @@ namespace ObraLio
                 LocIcoOff.GestureRecognizers.Add(GestureHandlerLoc);
 
                 CzyszczenieBazy();
-                var GestureHandlerEvtero8 = new TapGestureRecognizer();
-                GestureHandlerEvtero8.Tapped += (sender, e) =>
+                var GestureHandlerEvteroPraca = new TapGestureRecognizer();
+                GestureHandlerEvteroPraca.Tapped += (sender, e) =>
                 {
                     PracaStartStop();
                 };
-                PracaIcoOff.GestureRecognizers.Add(GestureHandlerEvtero8);
-                PracaIcoOn.GestureRecognizers.Add(GestureHandlerEvtero8);
+                PracaIcoOff.GestureRecognizers.Add(GestureHandlerEvteroPraca);
+                PracaIcoOn.GestureRecognizers.Add(GestureHandlerEvteroPraca);
 
                 var GestureHandlerEvteroManual = new TapGestureRecognizer();
                 GestureHandlerEvteroManual.Tapped += (sender, e) =>
@@ -245,7 +245,7 @@ namespace ObraLio
         {
             // Crossed countries are listed in order of crossing time.
             var em = await App.Database.database.Table<ModelPrzejKraje>().OrderBy(e => e.CzasPrzejazdu).ToListAsync();
-            dbxxx.ItemsSource = em;
+            PrzejechaneKrajeLista.ItemsSource = em;
 
             MainView.IsVisible = false;
             PrzejechaneKrajeView.IsVisible = true;

@@ -91,12 +91,12 @@ namespace ObraLio.Droid
 			// off.
 			wakeLock.Acquire();
 
-			StatusyDane evteRoStatusy = new StatusyDane();
+			StatusyDane evteroStatusy = new StatusyDane();
 
-			evteRoStatusy.reandPositionHandle += new StatusyDane.PosEventHandler(PosEventHandler);
-			evteRoStatusy.noGPSPositionHandle += new StatusyDane.NoGPSEventHandler(noGPSEventHandler);
+			evteroStatusy.readPositionHandle += new StatusyDane.PosEventHandler(PosEventHandler);
+			evteroStatusy.noGPSPositionHandle += new StatusyDane.NoGPSEventHandler(noGPSEventHandler);
 
-			if (evteRoStatusy.CzyJestWPracy())
+			if (evteroStatusy.CzyJestWPracy())
 			{
 				DependencyApp depend = new DependencyApp();
 				lastCountry = depend.ReadCountry();
@@ -104,7 +104,7 @@ namespace ObraLio.Droid
 				Countries C = new Countries();
 				C.CheckCountry(lastCountry);
 
-				evteRoStatusy.readGPSPos();
+				evteroStatusy.readGPSPos();
 
 			}
 			// 60000 ms means the next run is one minute after this one ends.

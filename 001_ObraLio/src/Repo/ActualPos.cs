@@ -10,7 +10,7 @@ namespace ObraLio.Repo
 	public class ActualPos
 	{
 		HttpClient HttpClientData = new HttpClient();
-		bool sendResoult;
+		bool sendResult;
 
 		public ActualPos()
 		{
@@ -29,7 +29,7 @@ namespace ObraLio.Repo
 			// background thread).
 			Send(position).Wait();
 
-			return sendResoult;
+			return sendResult;
 		}
 
 		async Task Send(ModelLoc position)
@@ -42,17 +42,17 @@ namespace ObraLio.Repo
 				if (response.IsSuccessStatusCode)
 				{
 					//Dane zostały wysłane
-					sendResoult = true;
+					sendResult = true;
 				}
 				else
 				{
-					sendResoult = false;
+					sendResult = false;
 				}
 
 			}
 			catch (Exception e)
 			{
-				sendResoult = false;
+				sendResult = false;
 			}
 
 		}

@@ -15,7 +15,7 @@ namespace ObraLio.Repo
 		public delegate void PosEventHandler(StatusyDane sender, Position p);
 		public delegate void NoGPSEventHandler(StatusyDane sender);
 
-		public event PosEventHandler reandPositionHandle;
+		public event PosEventHandler readPositionHandle;
 		public event NoGPSEventHandler noGPSPositionHandle;
 
 		const string czasFormat = "yyyy-MM-dd HH:mm:ss";
@@ -110,7 +110,7 @@ namespace ObraLio.Repo
 			}
 
 			if (pozycja != null)
-				reandPositionHandle?.Invoke(this, pozycja);
+				readPositionHandle?.Invoke(this, pozycja);
 			else
 				noGPSPositionHandle?.Invoke(this);
 		}
