@@ -28,8 +28,7 @@ namespace ObraLio
             }
 
             // Blocks on the query result to refresh the list after the delete.
-            var dane = App.Database.PrzejechaneKraje().Result;
-            PrzejechaneKrajeLista.ItemsSource = dane;
+            PrzejechaneKrajeLista.ItemsSource = App.Database.PrzejechaneKraje().Result;
         }
 
         public void Answer(object sender, EventArgs e)
@@ -74,30 +73,28 @@ namespace ObraLio
             // Only the first row still waiting for an answer (status 0) is answered; rows whose
             // country has no question are saved with status -1 and never reach here.
             data.ZmianStatusKraju = await App.Database.database.Table<ModelPrzejKraje>().Where(x => x.status == 0).FirstOrDefaultAsync();
-            var data2 = data;
-
-            if (data2.ZmianStatusKraju != null)
+            if (data.ZmianStatusKraju != null)
             {
                 if (MainQuestAnswer1.BackgroundColor == Color.FromRgb(197, 26, 68))
                 {
-                    data2.ZmianStatusKraju.Odpowiedz = 1;
+                    data.ZmianStatusKraju.Odpowiedz = 1;
                 }
                 if (MainQuestAnswer2.BackgroundColor == Color.FromRgb(197, 26, 68))
                 {
-                    data2.ZmianStatusKraju.Odpowiedz = 2;
+                    data.ZmianStatusKraju.Odpowiedz = 2;
                 }
                 if (MainQuestAnswer3.BackgroundColor == Color.FromRgb(197, 26, 68))
                 {
-                    data2.ZmianStatusKraju.Odpowiedz = 3;
+                    data.ZmianStatusKraju.Odpowiedz = 3;
                 }
                 if (MainQuestAnswer4.BackgroundColor == Color.FromRgb(197, 26, 68))
                 {
-                    data2.ZmianStatusKraju.Odpowiedz = 4;
+                    data.ZmianStatusKraju.Odpowiedz = 4;
                 }
                 // Status 1 marks the question as answered, so the next confirmation picks the
                 // following pending row.
-                data2.ZmianStatusKraju.status = 1;
-                await App.Database.SaveItemAsync(data2.ZmianStatusKraju);
+                data.ZmianStatusKraju.status = 1;
+                await App.Database.SaveItemAsync(data.ZmianStatusKraju);
                 MainShow();
             }
             else

@@ -1,6 +1,5 @@
 using SQLite;
 using Xamarin.Forms;
-using Xamarin.Forms;
 using Plugin.Geolocator;
 using System.Net.NetworkInformation;
 using Xamarin.Forms.Xaml;

@@ -244,8 +244,7 @@ namespace ObraLio
         private async void PrzejechaneKrajeOnView()
         {
             // Crossed countries are listed in order of crossing time.
-            var em = await App.Database.database.Table<ModelPrzejKraje>().OrderBy(e => e.CzasPrzejazdu).ToListAsync();
-            PrzejechaneKrajeLista.ItemsSource = em;
+            PrzejechaneKrajeLista.ItemsSource = await App.Database.database.Table<ModelPrzejKraje>().OrderBy(e => e.CzasPrzejazdu).ToListAsync();
 
             MainView.IsVisible = false;
             PrzejechaneKrajeView.IsVisible = true;
@@ -278,7 +277,7 @@ namespace ObraLio
             UstawIkony();
             // The driver counts as logged in only when both the company tax number and the user
             // code are non-empty.
-            var czyZalogowany = ((Helpers.Settings.NipFirmy != "") && (Helpers.Settings.UserCode != "")) ? true : false;
+            var czyZalogowany = (Helpers.Settings.NipFirmy != "") && (Helpers.Settings.UserCode != "");
             MainView.IsVisible = czyZalogowany;
             logowanie.IsVisible = !czyZalogowany;
         }
@@ -442,7 +441,6 @@ namespace ObraLio
                 // Without an explicit time, the status is stamped with the current local time in
                 // czasFormat.
                 var czasDoStatusu = statusTime == null? DateTime.Now : statusTime.GetValueOrDefault();
-                czasDoStatusu = statusTime == null? DateTime.Now : statusTime.GetValueOrDefault();
                 StatusData.dodajStatus(NowyStatus, Strkraj, czasDoStatusu);
                 Helpers.Settings.StatusId = NowyStatus;
                 Helpers.Settings.StatusTime = czasDoStatusu.ToString(czasFormat);
@@ -488,14 +486,12 @@ namespace ObraLio
                     // Crossings with status 0 are still waiting for an answer. Only the first one
                     // is handled per call.
                     var CountryCountQuest = await App.Database.database.Table<ModelPrzejKraje>().Where(e => e.status == 0).CountAsync();
-                    var Qu = await App.Database.database.Table<ModelPrzejKraje>().Where(e => e.status == 0).FirstOrDefaultAsync();
-                    ModelPrzejKraje ZmianStatusKraju = Qu;
+                    ModelPrzejKraje ZmianStatusKraju = await App.Database.database.Table<ModelPrzejKraje>().Where(e => e.status == 0).FirstOrDefaultAsync();
 
                     if (CountryCountQuest > 0 && ZmianStatusKraju != null && ZmianStatusKraju.status == 0)
                     {
 
-                        var things1 = await App.Database.database.Table<ModelKraje>().FirstOrDefaultAsync(e => e.countrymark.Equals(ZmianStatusKraju.Kraj));
-                        ModelKraje pytanie = things1;
+                        ModelKraje pytanie = await App.Database.database.Table<ModelKraje>().FirstOrDefaultAsync(e => e.countrymark.Equals(ZmianStatusKraju.Kraj));
 
                     Device.BeginInvokeOnMainThread(() =>
                     {

@@ -35,8 +35,7 @@ namespace ObraLio.Droid
 
 			// With Release "8.1.0" and Sdk "27" this gives " sys_8.1.0_sdk_27_os_" followed by
 			// BaseOs, leading space included.
-			string res = " sys_" + ver + "_sdk_" + sver + "_os_" + os;
-			return res;
+			return " sys_" + ver + "_sdk_" + sver + "_os_" + os;
 		}
 		/// <summary>
 		/// Pobieranie wersji aplikacji

@@ -181,10 +181,7 @@ namespace ObraLio.Repo
 			var ExistC = await db.database.Table<ModelKraje>().CountAsync() > 0;
 			if (ExistC)
 			{
-				var Result = await db.database.Table<ModelKraje>().Where(e => e.countrymark.Equals(Country)).FirstOrDefaultAsync();
-
-
-				Pytanie = Result;
+				Pytanie = await db.database.Table<ModelKraje>().Where(e => e.countrymark.Equals(Country)).FirstOrDefaultAsync();
 			}
 		}
 
@@ -197,13 +194,9 @@ namespace ObraLio.Repo
 			{
 				// Count and first row are read in two separate queries, so they can disagree if
 				// rows change between them.
-				var AmountCountriesNotQuestioned = await db.database.Table<ModelPrzejKraje>().Where(e => e.status == 0).CountAsync();
+				CountryCountQuest = await db.database.Table<ModelPrzejKraje>().Where(e => e.status == 0).CountAsync();
 
-				CountryCountQuest = AmountCountriesNotQuestioned;
-
-				var InfOCountry = await db.database.Table<ModelPrzejKraje>().Where(e => e.status == 0).FirstOrDefaultAsync();
-
-				ZmianStatusKraju = InfOCountry;
+				ZmianStatusKraju = await db.database.Table<ModelPrzejKraje>().Where(e => e.status == 0).FirstOrDefaultAsync();
 			}
 			catch (Exception e)
 			{
