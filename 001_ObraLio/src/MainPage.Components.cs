@@ -91,8 +91,8 @@ namespace ObraLio
         }
 
         /// <summary>
-        /// This colour is shared by the country names and the delete buttons, so changing it
-        /// restyles both lists together.
+        /// This colour is shared by the headers, the buttons, the chosen answer, the country names
+        /// and the delete buttons, so changing it restyles them all together.
         /// </summary>
         private static readonly Color AccentColor = Color.FromHex("#C51A44");
 

@@ -41,11 +41,11 @@ namespace ObraLio
             MainQuestAnswer4.BackgroundColor = Color.FromRgb(110, 110, 110);
             // The highlight colour doubles as selection state; ZatwierdzPytanie reads it back to
             // decide which answer was chosen, so both places must use the same RGB value.
-            button.BackgroundColor = Color.FromRgb(197, 26, 68);
+            button.BackgroundColor = AccentColor;
             // Tapping a button that is already highlighted confirms the answer: the colour is read
             // before the reset, so a second tap on the same button sees the highlight colour and
             // submits.
-            if (poprzedniKolor == Color.FromRgb(197, 26, 68))
+            if (poprzedniKolor == AccentColor)
             { ZatwierdzPytanie(sender, e); }
         }
 
@@ -75,19 +75,19 @@ namespace ObraLio
             data.ZmianStatusKraju = await App.Database.database.Table<ModelPrzejKraje>().Where(x => x.status == 0).FirstOrDefaultAsync();
             if (data.ZmianStatusKraju != null)
             {
-                if (MainQuestAnswer1.BackgroundColor == Color.FromRgb(197, 26, 68))
+                if (MainQuestAnswer1.BackgroundColor == AccentColor)
                 {
                     data.ZmianStatusKraju.Odpowiedz = 1;
                 }
-                if (MainQuestAnswer2.BackgroundColor == Color.FromRgb(197, 26, 68))
+                if (MainQuestAnswer2.BackgroundColor == AccentColor)
                 {
                     data.ZmianStatusKraju.Odpowiedz = 2;
                 }
-                if (MainQuestAnswer3.BackgroundColor == Color.FromRgb(197, 26, 68))
+                if (MainQuestAnswer3.BackgroundColor == AccentColor)
                 {
                     data.ZmianStatusKraju.Odpowiedz = 3;
                 }
-                if (MainQuestAnswer4.BackgroundColor == Color.FromRgb(197, 26, 68))
+                if (MainQuestAnswer4.BackgroundColor == AccentColor)
                 {
                     data.ZmianStatusKraju.Odpowiedz = 4;
                 }

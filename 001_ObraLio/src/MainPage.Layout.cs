@@ -24,7 +24,6 @@ namespace ObraLio
         /// </summary>
         private void InitializeComponent()
         {
-            var accent = Color.FromRgb(197, 26, 68);
             var light = Color.FromRgb(235, 235, 235);
             var answerGray = Color.FromRgb(110, 110, 110);
             double mediumLabel = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
@@ -72,7 +71,7 @@ namespace ObraLio
             var loginButton = new Button { Text = "logowanie" };
             loginButton.SetDynamicResource(VisualElement.StyleProperty, "LatoStyleButton");
             loginButton.Clicked += Logowanie_Clicked;
-            loginButton.BackgroundColor = accent;
+            loginButton.BackgroundColor = AccentColor;
             loginButton.TextColor = Color.White;
             loginRow.Children.Add(loginButton);
             logowanie.Children.Add(loginRow);
@@ -86,7 +85,7 @@ namespace ObraLio
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
             var addHeader = new StackLayout { HeightRequest = 100, WidthRequest = 100, Orientation = StackOrientation.Vertical };
-            var addHeaderFrame = new Frame { BackgroundColor = accent };
+            var addHeaderFrame = new Frame { BackgroundColor = AccentColor };
             var addHeaderGrid = new Grid();
             addHeaderGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50) });
             addHeaderGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
@@ -130,7 +129,7 @@ namespace ObraLio
             addConfirmButton.Clicked += DodajPrzejechanyKrajZatwierdz;
             addConfirmButton.HorizontalOptions = LayoutOptions.Center;
             addConfirmButton.VerticalOptions = LayoutOptions.Center;
-            addConfirmButton.BackgroundColor = accent;
+            addConfirmButton.BackgroundColor = AccentColor;
             addConfirmButton.TextColor = Color.White;
             addConfirmRow.Children.Add(addConfirmButton);
             PrzejechaneKrajeDodaj.Children.Add(addConfirmRow);
@@ -144,7 +143,7 @@ namespace ObraLio
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
             var listHeader = new StackLayout { HeightRequest = 100, WidthRequest = 100, Orientation = StackOrientation.Vertical };
-            var listHeaderFrame = new Frame { BackgroundColor = accent };
+            var listHeaderFrame = new Frame { BackgroundColor = AccentColor };
             var listHeaderGrid = new Grid();
             listHeaderGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50) });
             listHeaderGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
@@ -167,7 +166,7 @@ namespace ObraLio
             listHeaderGrid.Children.Add(listTitle, 1, 0);
             var addCountryButton = new Button { Text = "+" };
             addCountryButton.Clicked += DodajPrzejechanyKraj;
-            addCountryButton.TextColor = accent;
+            addCountryButton.TextColor = AccentColor;
             addCountryButton.HorizontalOptions = LayoutOptions.End;
             addCountryButton.FontSize = mediumButton;
             addCountryButton.SetDynamicResource(VisualElement.StyleProperty, "LatoStyleLabelTop");
@@ -186,7 +185,7 @@ namespace ObraLio
             backButton.Clicked += Doprogramu;
             backButton.HorizontalOptions = LayoutOptions.Center;
             backButton.VerticalOptions = LayoutOptions.Center;
-            backButton.BackgroundColor = accent;
+            backButton.BackgroundColor = AccentColor;
             backButton.TextColor = Color.White;
             backRow.Children.Add(backButton);
             PrzejechaneKrajeView.Children.Add(backRow);
@@ -200,7 +199,7 @@ namespace ObraLio
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
             var mainHeader = new StackLayout { HeightRequest = 100, WidthRequest = 100, Orientation = StackOrientation.Vertical };
-            var mainHeaderFrame = new Frame { BackgroundColor = accent };
+            var mainHeaderFrame = new Frame { BackgroundColor = AccentColor };
             var mainHeaderGrid = new Grid();
             mainHeaderGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50) });
             mainHeaderGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
@@ -471,7 +470,7 @@ namespace ObraLio
             questGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
 
             var questHeader = new StackLayout { HeightRequest = 100, WidthRequest = 100, Orientation = StackOrientation.Vertical };
-            var questHeaderFrame = new Frame { BackgroundColor = accent };
+            var questHeaderFrame = new Frame { BackgroundColor = AccentColor };
             var questHeaderLabel = new Label
             {
                 Text = "UWAGA",
@@ -515,7 +514,7 @@ namespace ObraLio
             {
                 Text = "Określ cel",
                 VerticalOptions = LayoutOptions.Center,
-                TextColor = accent,
+                TextColor = AccentColor,
                 FontSize = mediumLabel,
                 HorizontalOptions = LayoutOptions.Center,
                 HorizontalTextAlignment = TextAlignment.Center
@@ -542,7 +541,7 @@ namespace ObraLio
                 VerticalOptions = LayoutOptions.End,
                 Padding = new Thickness(10, 20)
             };
-            MainQuestZatwierdz = new Button { Text = "Zatwierdź", BackgroundColor = accent, TextColor = Color.White };
+            MainQuestZatwierdz = new Button { Text = "Zatwierdź", BackgroundColor = AccentColor, TextColor = Color.White };
             MainQuestZatwierdz.Clicked += ZatwierdzPytanie;
             questConfirmRow.Children.Add(MainQuestZatwierdz);
             questGrid.Children.Add(questConfirmRow, 0, 3);
